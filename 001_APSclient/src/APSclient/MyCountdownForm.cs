@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 namespace APSclient
 {
+public delegate void CountdownFinishedEventHandler();
+
 public class MyCountdownForm : Form
 {
     private System.ComponentModel.Container components = null;

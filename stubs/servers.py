@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 """Stand-in for two servers that cannot be reached here: the network time service (worldtimeapi.org)
 and the vendor's API (api.vendor.example). stubs/start points both names at this machine and starts
-it. It serves plain HTTP on 127.0.0.1:80 and HTTPS on 127.0.0.1:443, and logs each request on one
+it. It serves plain HTTP on 127.0.0.1:80 and HTTPS on 127.0.0.1:443 with the certificate and key named by its two arguments, and logs each request on one
 line (method, path, status) to servers.log beside this file.
 """
 import datetime
@@ -10,6 +10,7 @@ import json
 import os
 import secrets
 import ssl
+import sys
 import threading
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
@@ -56,7 +57,7 @@ def main():
     plain = ThreadingHTTPServer(("127.0.0.1", 80), Handler)
     secure = ThreadingHTTPServer(("127.0.0.1", 443), Handler)
     context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
-    context.load_cert_chain(os.path.join(HERE, "cert.pem"), os.path.join(HERE, "key.pem"))
+    context.load_cert_chain(sys.argv[1], sys.argv[2])
     secure.socket = context.wrap_socket(secure.socket, server_side=True)
     threading.Thread(target=plain.serve_forever, daemon=True).start()
     secure.serve_forever()

@@ -1,8 +1,9 @@
 #!/usr/bin/env python3
 """Stand-in for two servers that cannot be reached here: the network time service (worldtimeapi.org)
 and the vendor's API (api.vendor.example). stubs/start points both names at this machine and starts
-it. It serves plain HTTP on 127.0.0.1:80 and HTTPS on 127.0.0.1:443 with the certificate and key named by its two arguments, and logs each request on one
-line (method, path, status) to servers.log beside this file.
+it. It serves plain HTTP on 127.0.0.1:80 and HTTPS on 127.0.0.1:443 with the certificate and key
+named by its two arguments, and logs each request on one line (method, path, status) to servers.log
+beside this file.
 """
 import datetime
 import hashlib

@@ -1,5 +1,5 @@
-using System;
 using Microsoft.Win32;
+using System;
 using System.Net.Http;
 using System.Text;
 

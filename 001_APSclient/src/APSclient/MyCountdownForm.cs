@@ -117,7 +117,7 @@ public class MyCountdownForm : Form
 
     private void UpdateUI()
     {
-        countdownLabel.Text = Localization.GetString("倒计时:60秒");
+        UpdateCountdownLabel();
         label1.Text = Localization.GetString("即将关闭保护,请自行关闭相关软件");
     }
 

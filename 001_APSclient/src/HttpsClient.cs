@@ -45,37 +45,43 @@ public partial class HttpsClient
 
     public static string PostGetNetworkTime()
     {
-        HttpClient client = new HttpClient();
-        string url = "http://worldtimeapi.org/api/timezone/Etc/UTC";
-        var response = client.GetAsync(url).Result;
-
-        if (response.IsSuccessStatusCode)
+        using (HttpClient client = new HttpClient())
         {
-            string responseString = response.Content.ReadAsStringAsync().Result;
-            return responseString;
-        }
+            string url = "http://worldtimeapi.org/api/timezone/Etc/UTC";
+            using (var response = client.GetAsync(url).Result)
+            {
+                if (response.IsSuccessStatusCode)
+                {
+                    string responseString = response.Content.ReadAsStringAsync().Result;
+                    return responseString;
+                }
 
-        return null;
+                return null;
+            }
+        }
     }
 
 
     public static long GetCurrentUTCTimeStamp()
     {
-        HttpClient client = new HttpClient();
-        string url = "http://worldtimeapi.org/api/timezone/Etc/UTC";
-        var response = client.GetAsync(url).Result;
-
-        if (response.IsSuccessStatusCode)
+        using (HttpClient client = new HttpClient())
         {
-            string responseString = response.Content.ReadAsStringAsync().Result;
-            JObject json = JObject.Parse(responseString);
-            
-            // Blocks on .Result; returns -1 when the status is not a success, and throws if the
-            // field is absent.
-            return json["unixtime"].ToObject<long>();
-        }
+            string url = "http://worldtimeapi.org/api/timezone/Etc/UTC";
+            using (var response = client.GetAsync(url).Result)
+            {
+                if (response.IsSuccessStatusCode)
+                {
+                    string responseString = response.Content.ReadAsStringAsync().Result;
+                    JObject json = JObject.Parse(responseString);
 
-        return -1;
+                    // Blocks on .Result; returns -1 when the status is not a success, and throws if
+                    // the field is absent.
+                    return json["unixtime"].ToObject<long>();
+                }
+
+                return -1;
+            }
+        }
     }
     public static string ExtractKeyString(string response, string key)
     {

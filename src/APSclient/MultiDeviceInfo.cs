@@ -11,8 +11,8 @@ namespace APSclient
             if(key != null)
             {
                 // Stored as DWord 1 for host and 0 for guest.
-                int s = isHost ? 1 : 0;
-                key.SetValue("Mode", s, RegistryValueKind.DWord);
+                int mode = isHost ? 1 : 0;
+                key.SetValue("Mode", mode, RegistryValueKind.DWord);
                 key.Close();
             }
         }
@@ -29,7 +29,7 @@ namespace APSclient
                 {
                     // Only exactly 1 means host; a missing key or value reads as guest, and a
                     // non-integer value throws on the cast.
-                    return ((int)v == 1) ? true:false;
+                    return (int)v == 1;
                 }
             }
             return false;

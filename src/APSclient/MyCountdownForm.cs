@@ -16,7 +16,7 @@ public class MyCountdownForm : Form
 
     private Label countdownLabel;
 
-    private Label label1;
+    private Label messageLabel;
 
     public event CountdownFinishedEventHandler CountdownFinished;
 
@@ -68,7 +68,7 @@ public class MyCountdownForm : Form
     {
         System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MyCountdownForm));
         this.countdownLabel = new System.Windows.Forms.Label();
-        this.label1 = new System.Windows.Forms.Label();
+        this.messageLabel = new System.Windows.Forms.Label();
         this.SuspendLayout();
         // 
         // countdownLabel
@@ -82,16 +82,16 @@ public class MyCountdownForm : Form
         this.countdownLabel.Text = "倒计时:60秒";
         this.countdownLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
         // 
-        // label1
+        // messageLabel
         // 
-        this.label1.Font = new System.Drawing.Font("宋体", 20F);
-        this.label1.ForeColor = System.Drawing.Color.White;
-        this.label1.Location = new System.Drawing.Point(12, 9);
-        this.label1.Name = "label1";
-        this.label1.Size = new System.Drawing.Size(280, 103);
-        this.label1.TabIndex = 0;
-        this.label1.Text = "即将关闭保护,请自行关闭相关软件";
-        this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+        this.messageLabel.Font = new System.Drawing.Font("宋体", 20F);
+        this.messageLabel.ForeColor = System.Drawing.Color.White;
+        this.messageLabel.Location = new System.Drawing.Point(12, 9);
+        this.messageLabel.Name = "messageLabel";
+        this.messageLabel.Size = new System.Drawing.Size(280, 103);
+        this.messageLabel.TabIndex = 0;
+        this.messageLabel.Text = "即将关闭保护,请自行关闭相关软件";
+        this.messageLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
         // 
         // MyCountdownForm
         // 
@@ -100,7 +100,7 @@ public class MyCountdownForm : Form
         this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(31)))), ((int)(((byte)(41)))), ((int)(((byte)(55)))));
         this.ClientSize = new System.Drawing.Size(304, 174);
         this.ControlBox = false;
-        this.Controls.Add(this.label1);
+        this.Controls.Add(this.messageLabel);
         this.Controls.Add(this.countdownLabel);
         this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
         this.Name = "MyCountdownForm";
@@ -118,18 +118,14 @@ public class MyCountdownForm : Form
     private void UpdateUI()
     {
         UpdateCountdownLabel();
-        label1.Text = Localization.GetString("即将关闭保护,请自行关闭相关软件");
+        messageLabel.Text = Localization.GetString("即将关闭保护,请自行关闭相关软件");
     }
 
     protected override void Dispose(bool disposing)
     {
-        if (disposing)
+        if (disposing && components != null)
         {
-            System.ComponentModel.Container container = components;
-            if (container != null)
-            {
-                container.Dispose();
-            }
+            components.Dispose();
         }
         base.Dispose(disposing);
     }

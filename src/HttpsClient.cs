@@ -162,28 +162,28 @@ public partial class HttpsClient
         string mac_id = "12345678";
         // Uses the local clock, not the floored unixtime, so the timestamp follows the system
         // clock.
-        string w_timestamp = string.Format("{0}", GetCurrentTimestampInSeconds());
+        string timestamp = string.Format("{0}", GetCurrentTimestampInSeconds());
         // The credential is the MD5 of nonce, timestamp and mac_id concatenated in that order,
         // sent as 32 lowercase hex characters; the server must build the same string, so changing
         // the order or format breaks authentication.
-        string input_str = nonce + w_timestamp + mac_id;
+        string input_str = nonce + timestamp + mac_id;
         using (MD5 md5 = MD5.Create())
         {
-            byte[] bnonce = md5.ComputeHash(Encoding.UTF8.GetBytes(input_str));
-            string scredential = ConvertToHex(bnonce, 16);
-            string contentString = "{\"nonce\":\"" + nonce + "\",\"timestamp\":\"" + w_timestamp + "\",\"credential\":\"" + scredential + "\"}";
-            string ret2 = Post(url, contentString);
+            byte[] bcredential = md5.ComputeHash(Encoding.UTF8.GetBytes(input_str));
+            string scredential = ConvertToHex(bcredential, 16);
+            string contentString = "{\"nonce\":\"" + nonce + "\",\"timestamp\":\"" + timestamp + "\",\"credential\":\"" + scredential + "\"}";
+            string response = Post(url, contentString);
             // The token is stored even when null, so a failed request clears any previous token of
             // that type.
             if (type == 0)
             {
-                IndexToken = ExtractAccessToken(ret2);
+                IndexToken = ExtractAccessToken(response);
             }
             else
             {
-                MakerToken = ExtractAccessToken(ret2);
+                MakerToken = ExtractAccessToken(response);
             }
-            return ret2;
+            return response;
         }
     }
 }

@@ -103,7 +103,7 @@ namespace FenmeTec
 
             // Hiding tabs only stops this custom header drawing; the pages themselves are
             // unaffected.
-            if (_ShowTabs == true)
+            if (_ShowTabs)
             {
                 // 绘制标签头  
                 for (int i = 0; i < this.TabCount; i++)
